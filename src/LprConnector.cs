@@ -1009,7 +1009,7 @@ namespace LprConnector
 			string strTimeMinute = ((Int32)(struFaceDetection.dwAbsTime >> 6) & 63).ToString("d2");
 			string strTimeSecond = ((Int32)(struFaceDetection.dwAbsTime >> 0) & 63).ToString("d2"); ;
 			string strTime = strTimeYear + "-" + strTimeMonth + "-" + strTimeDay + " " + strTimeHour + ":" + strTimeMinute + ":" + strTimeSecond;
-			string str = "Face detection result, Front-end devices：" + struFaceDetection.struDevInfo.struDevIP.ToString() + "，Alarm time：" + strTime;
+			string str = "Face detection result, Front-end devices：" + struFaceDetection.struDevInfo.struDevIP.sIpV4 + "，Alarm time：" + strTime;
 			UpdateClientList(DateTime.Now.ToString(), stringIP, str);
 			return;
 		}
