@@ -31,7 +31,6 @@ namespace LprConnector.Tests
 				Assert.False(connector.Connected);
 				Assert.Contains("NET_DVR_Login_V30 failed", log.ToString());
 			}
-			connector.Disconnect();
 		}
 
 		[Fact]
