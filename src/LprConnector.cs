@@ -53,7 +53,11 @@ namespace LprConnector
 		/// </summary>
 		private int[] m_lAlarmHandle = new int[200];
 
-		CHCNetSDK.MSGCallBack_V31 m_falarmData_V31 = null;
+		static CHCNetSDK.MSGCallBack_V31 m_falarmData_V31 = null;
+		/// <summary>
+		/// The connected instances by login id, so that MsgCallback_V31 hands each alarm to its own.
+		/// </summary>
+		static Hashtable m_connectors = Hashtable.Synchronized(new Hashtable());
 
 		/// <summary>
 		/// Scratch copies reused by every rule and people-count alarm. Each holds only the most
@@ -67,6 +71,14 @@ namespace LprConnector
 		CHCNetSDK.UNION_STATTIME m_struStatTime = new CHCNetSDK.UNION_STATTIME();
 
 
+
+		/// <summary>
+		/// NET_DVR_Cleanup ends every login in the process, so it runs once, when the process exits.
+		/// </summary>
+		static LprConnector()
+		{
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => CHCNetSDK.NET_DVR_Cleanup();
+		}
 
 		public LprConnector(string idDevice, string name, string location, string ip, int port, bool enable,
 		                             string communicationLogin, string communicationPassword, bool realTimePlatesRecognition,
@@ -145,8 +157,8 @@ namespace LprConnector
 						// The delegate is kept in a field so it stays reachable while the SDK
 						// holds its function pointer. A delegate held only by a local could be
 						// garbage collected, and the next alarm would then call into a collected
-						// delegate. The null check means a repeated registration reuses the same
-						// instance.
+						// delegate. The field is static and the null check means every instance
+						// registers the same delegate, as the SDK keeps one for the process.
 						m_falarmData_V31 = new CHCNetSDK.MSGCallBack_V31(MsgCallback_V31);
 					}
 
@@ -243,13 +255,22 @@ namespace LprConnector
 		}
 
 		/// <summary>
-		/// The signature must match CHCNetSDK.MSGCallBack_V31. Exceptions thrown by the handlers
-		/// are not caught here.
+		/// The signature must match CHCNetSDK.MSGCallBack_V31. The SDK holds one callback for the
+		/// process, so each alarm is handed to the instance that owns its login. Exceptions thrown
+		/// by the handlers are logged here rather than thrown back into the SDK.
 		/// </summary>
 		public bool MsgCallback_V31(Int32 lCommand, ref CHCNetSDK.NET_DVR_ALARMER pAlarmer, IntPtr pAlarmInfo, uint dwBufLen, IntPtr pUser)
 		{
 			//通过lCommand来判断接收到的报警信息类型，不同的lCommand对应不同的pAlarmInfo内容
-			AlarmMessageHandle(lCommand, ref pAlarmer, pAlarmInfo, dwBufLen, pUser);
+			LprConnector connector = (LprConnector)m_connectors[pAlarmer.lUserID] ?? this;
+			try
+			{
+				connector.AlarmMessageHandle(lCommand, ref pAlarmer, pAlarmInfo, dwBufLen, pUser);
+			}
+			catch (Exception ex)
+			{
+				connector.LogMessage("Error processing alarm " + lCommand, ex);
+			}
 			return true; //回调函数需要有返回，表示正常接收到数据；若这里没有返回TRUE，SDK后续将不再回调该函数
 		}
 
@@ -1179,6 +1200,7 @@ namespace LprConnector
 
 					return false;
 				}
+				m_connectors[m_lUserID] = this;
 
 
 				// Arming uses the same flag as the callback registration in the constructor, so
@@ -1210,7 +1232,7 @@ namespace LprConnector
 			}
 			catch (Exception ex)
 			{
-				_lastError = LastError.Success;
+				_lastError = LastError.Unknown;
 				_lastErrorString = GetStringFromLastError() + "\n" + ex.Message + "\nSource : " + ex.Source;
 				ErrorConnectingDevice(this, new DeviceConnErrorEventArgs(_idDevice, _name, _ip, DateTime.Now, _lastErrorString));
 			}
@@ -1226,9 +1248,9 @@ namespace LprConnector
 			try {
 
 				// The alarm channel is disarmed before logout because the handle belongs to the
-				// login session that is closed below. A slot still at -1 means arming never
-				// happened, so the close call is skipped.
-				if (!(m_lAlarmHandle[m_lUserID] < 0 ))
+				// login session that is closed below. With no login (m_lUserID -1) or a slot still
+				// at -1, arming never happened, so the close call is skipped.
+				if (m_lUserID >= 0 && !(m_lAlarmHandle[m_lUserID] < 0 ))
 				{
 
 					if (CHCNetSDK.NET_DVR_CloseAlarmChan_V30(m_lAlarmHandle[m_lUserID]) == false)
@@ -1245,10 +1267,9 @@ namespace LprConnector
 
 
 				CHCNetSDK.NET_DVR_Logout(m_lUserID);
-				// Logout runs first because it needs the SDK still initialised. NET_DVR_Init is
-				// called only in the constructor, so after this cleanup nothing in this class
-				// initialises the SDK again. Reconnecting then needs a new instance.
-				CHCNetSDK.NET_DVR_Cleanup();
+				m_connectors.Remove(m_lUserID);
+				// The SDK is one for the process and other instances may still be logged in, so
+				// NET_DVR_Cleanup runs only when the process exits (see the static constructor).
 
 				Connected = false;
 				_connected = false;
@@ -2130,11 +2151,11 @@ namespace LprConnector
 		{
 			try
 			{
-				HTTP_Req = "http://" + _ip + ":" + _port + "/relays.cgi?relay=" + doorNumber; // Relay open
+				string HTTP_Req = "http://" + _ip + ":" + _port + "/relays.cgi?relay=" + doorNumber; // Relay open
 
-				// The field is replaced on every call, including the delayed post from
-				// UnlockDoor's thread, so it holds only the most recent request.
-				myWebRequest1 = WebRequest.Create(HTTP_Req);
+				// Locals, so the delayed post from UnlockDoor's thread and another unlock call
+				// don't share one request.
+				WebRequest myWebRequest1 = WebRequest.Create(HTTP_Req);
 				// The device's communication login and password are sent as the HTTP credentials.
 				myWebRequest1.Credentials = new NetworkCredential(_communicationLogin, _communicationPassword);
 				myWebRequest1.Method = "POST";

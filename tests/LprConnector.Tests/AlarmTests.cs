@@ -129,6 +129,17 @@ namespace LprConnector.Tests
 					return alarm;
 				});
 				CHCNetSDK.SendAlarm(0x7777, copyToUnmanaged => new CHCNetSDK.NET_DVR_TIME());
+				// More points than the region holds: the handler's failure is logged, not thrown into the SDK.
+				Assert.Equal(1, CHCNetSDK.SendAlarm(CHCNetSDK.COMM_ALARM_RULE, copyToUnmanaged =>
+				{
+					CHCNetSDK.NET_VCA_RULE_ALARM alarm = new CHCNetSDK.NET_VCA_RULE_ALARM();
+					alarm.struRuleInfo.wEventTypeEx = (ushort)CHCNetSDK.VCA_RULE_EVENT_TYPE_EX.ENUM_VCA_EVENT_INTRUSION;
+					alarm.struRuleInfo.uEventParam.byRes = CHCNetSDK.UnionBytes(new CHCNetSDK.NET_VCA_INTRUSION
+					{
+						struRegion = new CHCNetSDK.NET_VCA_POLYGON { dwPointNum = 11, struPos = new CHCNetSDK.NET_VCA_POINT[10] }
+					}, 84);
+					return alarm;
+				}));
 				CHCNetSDK.SendAlarm(0x4010, copyToUnmanaged =>
 				{
 					CHCNetSDK.NET_DVR_FACE_DETECTION alarm = new CHCNetSDK.NET_DVR_FACE_DETECTION { dwAbsTime = packed };
@@ -140,7 +151,31 @@ namespace LprConnector.Tests
 				Assert.Contains("triggered recording channel：1\\3\\", text);
 				Assert.Contains("strAlarmTime: 2024-03-15 10:30:45 | strDevIP: 127.0.0.1 | strAlarmMsg: other behaviour analysis alarm，Object ID：31", text);
 				Assert.Contains("alarm message type：" + 0x7777, text);
+				Assert.Contains("Error processing alarm " + CHCNetSDK.COMM_ALARM_RULE, text);
 				Assert.Contains("Front-end devices：127.0.0.5，Alarm time：2024-03-15 10:30:45", text);
+			}
+		}
+
+		[Fact]
+		public void EachCameraGetsItsOwnPlatesWhileAnotherDisconnects()
+		{
+			using (Camera first = new Camera())
+			using (Camera second = new Camera())
+			{
+				List<object> senders = new List<object>();
+				first.Connector.LprPlate += (sender, e) => senders.Add(sender);
+				second.Connector.LprPlate += (sender, e) => senders.Add(sender);
+				Assert.True(first.Connector.ConnectEthernet());
+				Assert.True(second.Connector.ConnectEthernet());
+
+				Assert.Equal(2, CHCNetSDK.SendPlate("ABC123"));
+				Assert.Single(senders, first.Connector);
+				Assert.Single(senders, second.Connector);
+
+				senders.Clear();
+				Assert.True(second.Connector.Disconnect());
+				Assert.Equal(1, CHCNetSDK.SendPlate("ABC123"));
+				Assert.Same(first.Connector, Assert.Single(senders));
 			}
 		}
 

@@ -18,6 +18,8 @@ namespace LprConnector.Tests
 
 				Assert.True(camera.Connector.Disconnect());
 				Assert.False(camera.Connector.Connected);
+
+				Assert.True(camera.Connector.ConnectEthernet());
 			}
 		}
 
